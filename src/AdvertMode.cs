@@ -1,0 +1,4 @@
+namespace VelnoLia.TunnelRush
+{
+	public enum AdvertMode { Off, Simple }
+}
