@@ -206,6 +206,7 @@ namespace VelnoLia.TunnelRush
 			// Hidden at once so it does not animate over the main menu transition.
 			pauseMenu.Hide(0f,MenuScreen.TransitionDirection.Back,null);
 			menuSystem.ExitAll(0.5f,null);
+			Time.timeScale=1f;
 			// Called by name via Invoke, so renaming OnEnterStateMenus breaks this silently.
 			Invoke("OnEnterStateMenus",0.2f);
 		}
@@ -229,7 +230,7 @@ namespace VelnoLia.TunnelRush
 		{
 			if(state!=GameState.Playing) return;
 			
-			// Freezes time-scaled movement; ResumeGame must restore it to 1.
+			// Freezes time-scaled movement; ResumeGame and BackToMainMenu restore it to 1.
 			Time.timeScale=0f;
 			state=GameState.Paused;
 			googleAnalytics.LogScreen("Paused");
