@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using VelnoLia.TunnelRush;
@@ -10,8 +11,7 @@ namespace TunnelRushExample
 	public class Scene
 	{
 		public LevelSection[] sections=new LevelSection[3];
-		public LevelBlock plainBlock;
-		public LevelBlock barrierBlock;
+		public LevelBlock plainBlock, barrierBlock;
 		public PlayerControl player;
 		public Transform camera;
 		public GameManager gameManager;
@@ -65,12 +65,12 @@ namespace TunnelRushExample
 
 			GameObject menus=new GameObject("Menus");
 			menus.AddComponent<MenuSystem>();
-			screens=new MenuScreen[]
+			screens=new GameObject[]
 			{
-				Panel(menus,"MainMenu",("play",()=>gameManager.OnStartGamePressed()),("moregames",()=>gameManager.MoreGamesOpen()),("rate",()=>gameManager.RateUsOpen())).AddComponent<MenuScreen>(),
-				Panel(menus,"PauseMenu",("resume",()=>gameManager.ResumeGame()),("menu",()=>gameManager.BackToMainMenu())).AddComponent<MenuScreen>(),
-				Panel(menus,"RestartMenu",("continue",()=>gameManager.ContinueWithAdvert()),("again",()=>gameManager.OnStartGamePressed()),("menu",()=>gameManager.OnShowMainMenu())).AddComponent<MenuScreen>()
-			};
+				Panel(menus,"MainMenu",("play",()=>gameManager.OnStartGamePressed()),("moregames",()=>gameManager.MoreGamesOpen()),("rate",()=>gameManager.RateUsOpen())),
+				Panel(menus,"PauseMenu",("resume",()=>gameManager.ResumeGame()),("menu",()=>gameManager.BackToMainMenu())),
+				Panel(menus,"RestartMenu",("continue",()=>gameManager.ContinueWithAdvert()),("again",()=>gameManager.OnStartGamePressed()),("menu",()=>gameManager.OnShowMainMenu()))
+			}.Select(panel=>panel.AddComponent<MenuScreen>()).ToArray();
 			GameObject hudObject=Panel(menus,"HUD",("pause",()=>gameManager.PauseGame()));
 			hudObject.AddComponent<Text>();
 			hud=hudObject.AddComponent<HUD>();
@@ -84,7 +84,7 @@ namespace TunnelRushExample
 			SoundManager sound=new GameObject("SoundManager").AddComponent<SoundManager>();
 			sound.musicSource=music=sound.gameObject.AddComponent<AudioSource>();
 			sound.sfxSource=sound.gameObject.AddComponent<AudioSource>();
-			sound.clips=new AudioClip[] { new AudioClip { name="IntroLoop" },new AudioClip { name="GameLoop" },new AudioClip { name="ButtonPress" },new AudioClip { name="Pause" },new AudioClip { name="Explosion" } };
+			sound.clips=new string[] { "IntroLoop","GameLoop","ButtonPress","Pause","Explosion" }.Select(clip=>new AudioClip { name=clip }).ToArray();
 
 			GoogleAnalyticsV3 analytics=new GameObject("GoogleAnalytics").AddComponent<GoogleAnalyticsV3>();
 			gameManager=new GameObject("GameManager").AddComponent<GameManager>();
@@ -99,9 +99,7 @@ namespace TunnelRushExample
 			return(go);
 		}
 
-		/// <summary>
-		/// A block template: a placeholder mesh 50 long with the tunnel's material.
-		/// </summary>
+		// A block template: a placeholder mesh 50 long with the tunnel's material.
 		LevelBlock Block(string name,GameObject prefabs)
 		{
 			GameObject go=Child(name,prefabs,Vector3.zero);
@@ -114,14 +112,11 @@ namespace TunnelRushExample
 		{
 			LevelBlock block=Block(name,prefabs);
 			SwitchInsideOutside change=block.gameObject.AddComponent<SwitchInsideOutside>();
-			change.insideTunnel=insideTunnel;
-			change.playerRadius=playerRadius;
+			(change.insideTunnel,change.playerRadius)=(insideTunnel,playerRadius);
 			return(block);
 		}
 
-		/// <summary>
-		/// A block with a section break across the tunnel: faster by a quarter, with a message.
-		/// </summary>
+		// A section break across the tunnel: faster by a quarter, with a message.
 		LevelBlock Break(string name,string message,GameObject prefabs)
 		{
 			LevelBlock block=Block(name,prefabs);
@@ -129,24 +124,18 @@ namespace TunnelRushExample
 			across.layer=LayerMask.NameToLayer("Interactable");
 			across.AddComponent<BoxCollider>().size=new Vector3(30f,30f,1f);
 			SectionBreak sectionBreak=across.AddComponent<SectionBreak>();
-			sectionBreak.increaseFactor=1.25f;
-			sectionBreak.message=message;
+			(sectionBreak.increaseFactor,sectionBreak.message)=(1.25f,message);
 			return(block);
 		}
 
 		static LevelSection Section(GameObject level,string name,LevelBlock first,LevelBlock last,params LevelBlock[] blocks)
 		{
 			LevelSection section=Child(name,level,Vector3.zero).AddComponent<LevelSection>();
-			section.firstBlock=first;
-			section.lastBlock=last;
-			section.blocks=blocks;
-			section.sectionLength=8f;
+			(section.firstBlock,section.lastBlock,section.blocks,section.sectionLength)=(first,last,blocks,8f);
 			return(section);
 		}
 
-		/// <summary>
-		/// A hidden UI panel with its buttons, wired as the inspector would.
-		/// </summary>
+		// A hidden UI panel with its buttons, wired as the inspector would.
 		static GameObject Panel(GameObject menus,string name,params (string name,System.Action click)[] buttons)
 		{
 			GameObject panel=Child(name,menus,Vector3.zero);

@@ -11,9 +11,7 @@ namespace UnityEngine.Advertisements
 
 	public static class Advertisement
 	{
-		/// <summary>
-		/// Whether adverts are set up for the project (a setting of the Unity Editor).
-		/// </summary>
+		// Whether adverts are set up for the project (a setting of the Unity Editor).
 		public static bool isInitialized=true;
 
 		public static void Show(string placementId,ShowOptions showOptions)

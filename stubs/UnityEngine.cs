@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): only the members that the game's scripts, the example
-// host and the tests call. Objects, components, the player loop, transforms and a swept sphere against
-// box colliders behave as in Unity; nothing is drawn or played, and the host drives the frames.
+// Stand-in for the Unity engine (UnityEngine): the members that the game, the example host and the tests
+// call, behaving as in Unity where the game depends on it; the host drives the frames, nothing is drawn.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -214,10 +213,6 @@ namespace UnityEngine
 			invokes.Clear();
 			Time.time=0f;
 			Time.timeScale=1f;
-			Input.axes.Clear();
-			Input.keysUp.Clear();
-			Input.touches.Clear();
-			Input.acceleration=Vector3.zero;
 			PlayerPrefs.file=null;
 			PlayerPrefs.values=null;
 		}
@@ -319,15 +314,9 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) { return(touches[index]); }
 	}
 
-	public struct Touch
-	{
-		public Vector2 position;
-	}
+	public struct Touch { public Vector2 position; }
 
-	public static class Screen
-	{
-		public static int width=1080;
-	}
+	public static class Screen { public static int width=1080; }
 
 	public static class Application
 	{
@@ -351,24 +340,22 @@ namespace UnityEngine
 	public static class PlayerPrefs
 	{
 		public static string file;
-		internal static Dictionary<string,string> values;
+		internal static Dictionary<string,float> values;
 
-		static Dictionary<string,string> Values
+		static Dictionary<string,float> Values
 		{
 			get
 			{
-				if(values==null) { values=(file!=null && File.Exists(file)) ? File.ReadAllLines(file).Select(line=>line.Split('=')).ToDictionary(pair=>pair[0],pair=>pair[1]) : new Dictionary<string,string>(); }
+				if(values==null) { values=(file!=null && File.Exists(file)) ? File.ReadAllLines(file).Select(line=>line.Split('=')).ToDictionary(pair=>pair[0],pair=>float.Parse(pair[1],CultureInfo.InvariantCulture)) : new Dictionary<string,float>(); }
 				return(values);
 			}
 		}
 
-		public static float GetFloat(string key,float defaultValue) { return(HasKey(key) ? float.Parse(Values[key],CultureInfo.InvariantCulture) : defaultValue); }
-
-		public static void SetFloat(string key,float value) { Values[key]=value.ToString("R",CultureInfo.InvariantCulture); }
-		public static void SetInt(string key,int value) { Values[key]=value.ToString(CultureInfo.InvariantCulture); }
+		public static float GetFloat(string key,float defaultValue) { return(Values.GetValueOrDefault(key,defaultValue)); }
+		public static void SetFloat(string key,float value) { Values[key]=value; }
+		public static void SetInt(string key,int value) { Values[key]=value; }
 		public static bool HasKey(string key) { return(Values.ContainsKey(key)); }
-
-		public static void Save() { if(file!=null) { File.WriteAllLines(file,Values.Select(pair=>pair.Key+"="+pair.Value)); } }
+		public static void Save() { if(file!=null) { File.WriteAllLines(file,Values.Select(pair=>pair.Key+"="+pair.Value.ToString("R",CultureInfo.InvariantCulture))); } }
 	}
 
 	public static class Physics
@@ -404,10 +391,7 @@ namespace UnityEngine
 		}
 	}
 
-	public struct RaycastHit
-	{
-		public Collider collider;
-	}
+	public struct RaycastHit { public Collider collider; }
 
 	public class Collider : Component { }
 
@@ -429,10 +413,7 @@ namespace UnityEngine
 		public static Camera main { get { return(FindObjectOfType<Camera>()); } }
 	}
 
-	public class Mesh : Object
-	{
-		public Bounds bounds;
-	}
+	public class Mesh : Object { public Bounds bounds; }
 
 	public class MeshFilter : Component
 	{
@@ -445,10 +426,7 @@ namespace UnityEngine
 	public class Texture : Object { }
 	public class Texture2D : Texture { }
 
-	public class Material : Object
-	{
-		public Texture mainTexture;
-	}
+	public class Material : Object { public Texture mainTexture; }
 
 	public class Renderer : Component
 	{
@@ -478,10 +456,7 @@ namespace UnityEngine
 		public static float fogEndDistance;
 	}
 
-	public class CanvasGroup : Component
-	{
-		public float alpha=1f;
-	}
+	public class CanvasGroup : Component { public float alpha=1f; }
 
 	public class AudioClip : Object { }
 
@@ -518,13 +493,7 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.UI
 {
-	public class Text : Behaviour
-	{
-		public string text="";
-	}
+	public class Text : Behaviour { public string text=""; }
 
-	public class Button : Behaviour
-	{
-		public Events.UnityEvent onClick=new Events.UnityEvent();
-	}
+	public class Button : Behaviour { public Events.UnityEvent onClick=new Events.UnityEvent(); }
 }

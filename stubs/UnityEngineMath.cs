@@ -51,9 +51,7 @@ namespace UnityEngine
 			return(new Quaternion(v.x,v.y,v.z,(float)System.Math.Cos(half)));
 		}
 
-		/// <summary>
-		/// Unity's order: z first, then x, then y.
-		/// </summary>
+		// Unity's order: z first, then x, then y.
 		public static Quaternion Euler(Vector3 euler)
 		{
 			return(AngleAxis(euler.y,Vector3.up)*AngleAxis(euler.x,new Vector3(1f,0f,0f))*AngleAxis(euler.z,Vector3.forward));
@@ -105,9 +103,7 @@ namespace UnityEngine
 		public static int Max(int a,int b) { return(a>b ? a : b); }
 		public static float Sin(float f) { return((float)System.Math.Sin(f)); }
 
-		/// <summary>
-		/// Smooth noise in 0..1: random heights on the whole-number grid, blended with smoothstep.
-		/// </summary>
+		// Smooth noise in 0..1: random heights on the whole-number grid, blended with smoothstep.
 		public static float PerlinNoise(float x,float y)
 		{
 			int ix=(int)System.Math.Floor(x), iy=(int)System.Math.Floor(y);
@@ -129,9 +125,7 @@ namespace UnityEngine
 	{
 		static System.Random generator=new System.Random();
 
-		/// <summary>
-		/// The upper bound is exclusive, as in Unity.
-		/// </summary>
+		// The upper bound is exclusive, as in Unity.
 		public static int Range(int min,int max) { return(generator.Next(min,max)); }
 
 		public static Vector3 insideUnitSphere
