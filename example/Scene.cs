@@ -112,7 +112,8 @@ namespace TunnelRushExample
 		{
 			LevelBlock block=Block(name,prefabs);
 			SwitchInsideOutside change=block.gameObject.AddComponent<SwitchInsideOutside>();
-			(change.insideTunnel,change.playerRadius)=(insideTunnel,playerRadius);
+			change.insideTunnel=insideTunnel;
+			change.playerRadius=playerRadius;
 			return(block);
 		}
 
@@ -124,14 +125,18 @@ namespace TunnelRushExample
 			across.layer=LayerMask.NameToLayer("Interactable");
 			across.AddComponent<BoxCollider>().size=new Vector3(30f,30f,1f);
 			SectionBreak sectionBreak=across.AddComponent<SectionBreak>();
-			(sectionBreak.increaseFactor,sectionBreak.message)=(1.25f,message);
+			sectionBreak.increaseFactor=1.25f;
+			sectionBreak.message=message;
 			return(block);
 		}
 
 		static LevelSection Section(GameObject level,string name,LevelBlock first,LevelBlock last,params LevelBlock[] blocks)
 		{
 			LevelSection section=Child(name,level,Vector3.zero).AddComponent<LevelSection>();
-			(section.firstBlock,section.lastBlock,section.blocks,section.sectionLength)=(first,last,blocks,8f);
+			section.firstBlock=first;
+			section.lastBlock=last;
+			section.blocks=blocks;
+			section.sectionLength=8f;
 			return(section);
 		}
 

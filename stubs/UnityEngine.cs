@@ -194,6 +194,7 @@ namespace UnityEngine
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 	public enum KeyCode { Space }
 
+	// Unity's player loop, driven by the host: scene load, Awake, Start, FixedUpdate, Update, Invoke, destroys.
 	public static class PlayerLoop
 	{
 		internal static List<GameObject> objects=new List<GameObject>();
