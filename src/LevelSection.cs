@@ -82,7 +82,7 @@ namespace VelnoLia.TunnelRush
 				{
 					// update tunnel material to the overriden texture
 					Material mat=meshFilters[i].GetComponent<Renderer>().material;
-					if(mat.mainTexture.name==defaultTunnelTextureName)
+					if(mat.mainTexture!=null && mat.mainTexture.name==defaultTunnelTextureName)
 					{
 						mat.mainTexture=overrrideTunnelTexture;
 					}

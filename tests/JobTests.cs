@@ -99,6 +99,9 @@ public class JobTests
 		LevelBlock longBlock=Object.Instantiate(scene.plainBlock);
 		longBlock.GetComponent<MeshFilter>().sharedMesh=new Mesh { bounds=new Bounds(Vector3.zero,new Vector3(1f,1f,80f)) };
 		section.blocks=new LevelBlock[] { longBlock };
+		// A plain coloured block, its material without a texture, in the section that overrides it.
+		longBlock.GetComponent<Renderer>().sharedMaterial=new Material();
+		scene.sections[2].blocks=section.blocks;
 		LevelSection empty=new GameObject("Empty").AddComponent<LevelSection>();
 		empty.blocks=new LevelBlock[0];
 		empty.transform.SetParent(section.transform.parent);
