@@ -12,13 +12,13 @@ using Xunit;
 
 // Each test plays the example's scene in a fresh world, through typed commands where a player would;
 // the player is invincible unless a test needs a crash.
-public class JobTests
+public class GameTests
 {
 	Scene scene;
 	StringWriter output=new StringWriter();
 	string prefs=Path.GetTempFileName();
 
-	public JobTests()
+	public GameTests()
 	{
 		System.Console.SetOut(output);
 		File.Delete(prefs);
